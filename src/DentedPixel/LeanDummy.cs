@@ -1,0 +1,9 @@
+using UnityEngine;
+using UnityEngine.Events;
+namespace DentedPixel{
+/// <summary>
+/// Empty type with no members.
+/// </summary>
+public class LeanDummy{
+}
+}
