@@ -3,7 +3,6 @@ using Tiger.Audio;
 using Tiger.Util;
 using UnityEngine;
 using UnityEngine.InputSystem;
-using UnityEngine.UIElements;
 using Random = UnityEngine.Random;
 
 public class GameOverController : MonoBehaviour

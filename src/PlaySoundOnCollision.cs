@@ -1,6 +1,5 @@
 using Tiger.Audio;
 using UnityEngine;
-using UnityEngine.Events;
 
 /// <summary>
 /// RequireComponent guarantees an AudioSource, so the lookup in Start never returns null.

@@ -34,8 +34,9 @@ public class PlayerCameraController : MonoBehaviour
         // 1 hits only the Default layer.
         if (Physics.Raycast(new Ray(pos - down * 3, down), out RaycastHit hit, 6f, 1))
         {
-            if (hit.distance < minimumHeight)
-                new_pos -= down * (minimumHeight - hit.distance);
+            float height = hit.distance - 3;
+            if (height < minimumHeight)
+                new_pos -= down * (minimumHeight - height);
         }
     }
 

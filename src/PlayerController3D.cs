@@ -1,6 +1,5 @@
 using Tiger.Util;
 using UnityEngine;
-using UnityEngine.Serialization;
 using UnityEngine.InputSystem;
 
 [SelectionBase]

@@ -1,5 +1,4 @@
 using UnityEngine;
-using UnityEngine.Events;
 namespace DentedPixel{
 /// <summary>
 /// Empty type with no members.
