@@ -32,7 +32,7 @@ public static class Game
     public static void Run(params string[] commands)
     {
         foreach (var command in commands)
-            Do(command.Split(' ', StringSplitOptions.RemoveEmptyEntries));
+            Do(command.Split('#')[0].Split(' ', StringSplitOptions.RemoveEmptyEntries));
     }
 
     static void Do(string[] w)
