@@ -10,7 +10,7 @@ for (string line; (line = Console.ReadLine()) != null; )
     {
         Game.Run(line);
     }
-    catch (Exception e) when (e is ArgumentException or FormatException or IndexOutOfRangeException)
+    catch (Exception e)
     {
         Console.WriteLine(e.Message);
     }

@@ -98,6 +98,15 @@ public class JobTests
         Assert.Equal(1, laps.RequiredLaps);
     }
 
+    static void ReloadsAfter(string almost)
+    {
+        var player = GameObject.Find("Player");
+        Game.Run("wait " + almost);
+        Assert.True(player);
+        Game.Run("wait 0.3");
+        Assert.False(player);
+    }
+
     [Fact]
     public void LapTimerRunsOutToTheOutOfTimePanelAndReloadsAfterThreeSeconds()
     {
@@ -109,11 +118,7 @@ public class JobTests
         Assert.True(Shows("OutOfTime"));
         Assert.False(Shows("GameOver"));
         Assert.False(Shows("HUD"));
-        var player = GameObject.Find("Player");
-        Game.Run("wait 2.8");
-        Assert.True(player);
-        Game.Run("wait 0.3");
-        Assert.False(player);
+        ReloadsAfter("2.8");
     }
 
     [Fact]
@@ -141,11 +146,7 @@ public class JobTests
         Game.Run("place Player 0 -200 -40", "wait 0.1");
         Assert.True(Shows("GameOver"));
         Assert.False(Shows("OutOfTime"));
-        var player = GameObject.Find("Player");
-        Game.Run("wait 4.8");
-        Assert.True(player);
-        Game.Run("wait 0.3");
-        Assert.False(player);
+        ReloadsAfter("4.8");
     }
 
     static void Win()

@@ -27,7 +27,6 @@ namespace UnityEngine
         public static Vector2 operator +(Vector2 a, Vector2 b) => new(a.x + b.x, a.y + b.y);
         public static Vector2 operator *(Vector2 v, float d) => new(v.x * d, v.y * d);
         public static implicit operator Vector3(Vector2 v) => new(v.x, v.y, 0);
-        public override string ToString() => $"({x:F2}, {y:F2})";
     }
 
     public struct Vector3

@@ -73,8 +73,6 @@ namespace UnityEngine
 
         public bool isPlaying => Time.time < _end;
 
-        public void Play() => PlayDelayed(0f);
-
         public void PlayDelayed(float delay)
         {
             _end = Time.time + delay + clip.length;
