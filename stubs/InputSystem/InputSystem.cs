@@ -19,9 +19,7 @@ namespace UnityEngine.InputSystem
         internal static readonly List<InputAction> enabled = new();
         internal readonly string path;
 
-        public InputAction(string name = null, string binding = null) => (this.name, path) = (name, binding);
-
-        public string name { get; }
+        public InputAction(string name = null, string binding = null) => path = binding;
 
         public event Action<CallbackContext> performed;
 
