@@ -52,4 +52,9 @@ public class GameWonController : MonoBehaviour
         _controls.Dispose();
         FindObjectOfType<Scene_Controls.SceneControls>()?.OnNextLevel();
     }
+
+    private void OnDestroy()
+    {
+        _controls.Dispose();
+    }
 }

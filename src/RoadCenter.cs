@@ -30,6 +30,7 @@ public class RoadCenter : MonoBehaviour
     {
         _playbackIndex = 0;
         _playbackTime = 0;
+        _newBuoyIndex = 0;
         // -1 stops Interpolate from replacing _oldBuoy, so the first leg starts from the main
         // camera's transform.
         _oldBuoyIndex = -1;

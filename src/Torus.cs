@@ -36,11 +36,11 @@ public class Torus : MonoBehaviour
         
         _meshCollider = gameObject.GetComponent<MeshCollider>();
 
-        _meshCollider.sharedMesh = _mesh;
-
         SetVertices();
         SetTriangles();
         _mesh.RecalculateNormals();
+
+        _meshCollider.sharedMesh = _mesh;
     }
     
     private void Update()
@@ -56,6 +56,7 @@ public class Torus : MonoBehaviour
         SetVertices();
         SetTriangles();
         _mesh.RecalculateNormals();
+        _meshCollider.sharedMesh = _mesh;
             
         rerender = false;
     }
@@ -79,6 +80,8 @@ public class Torus : MonoBehaviour
         for (int u = 2, i = t; u <= curveSegmentCount; u++, i += t) {
             CreateQuadRing(u * step, i);
         }
+        // Clearing first stops the old triangles from indexing past a smaller new vertex array.
+        _mesh.Clear();
         _mesh.vertices = _vertices;
     }
 

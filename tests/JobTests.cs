@@ -168,6 +168,9 @@ public class JobTests
         Assert.False(Shows("Player"));
         Game.Run("press <Mouse>/leftButton", "wait 0.1");
         Assert.Equal(2, Scene);
+        Win();
+        Game.Run("press <Keyboard>/1", "wait 0.1", "press <Mouse>/leftButton", "wait 0.1");
+        Assert.Equal(1, Scene);
     }
 
     [Fact]
@@ -212,6 +215,11 @@ public class JobTests
         Assert.True(ghost.GetComponentInChildren<TrailRenderer>().emitting);
         Assert.Equal(Mathf.Abs(Vector3.Dot(ghost.transform.forward, Camera.main.transform.forward)), ghost.backView.color.a, 0.05f);
         Assert.Contains(Enumerable.Range(0, 100), _ => Heard("wait 0.1") == "" && Near(start, ghost.transform.position, 1f));
+        var body = Get<Rigidbody>("Player");
+        body.velocity = new Vector3(0.001f, 0, 0);
+        Game.Run("untouch Player Finish", "wait 0.5", "place Player 20 8.5 -40", "wait 2");
+        FinishLap();
+        Assert.All(Object.FindObjectsOfType<GhostBody>(), g => Assert.True(g.GhostInTimeData.Count < 300));
     }
 
     [Fact]
@@ -251,7 +259,7 @@ public class JobTests
         Game.Run("press <Keyboard>/backspace", "wait 0.02");
         Assert.False(player);
         Assert.Equal(1, Scene);
-        Game.Run("press <Keyboard>/4", "wait 0.02");
+        Assert.Single(Regex.Matches(Heard("press <Keyboard>/4", "wait 0.02"), "Loading Scene"));
         Assert.Equal(1, Scene);
         Game.Run("send SceneControls OnNextLevel", "wait 0.02");
         Assert.Equal(2, Scene);
@@ -322,6 +330,9 @@ public class JobTests
         torus.curveSegmentCount = 0;
         torus.Rerender();
         Assert.Same(vertices, mesh.vertices);
+        torus.curveSegmentCount = 24;
+        torus.Rerender();
+        Assert.Equal(24 * 12 * 4, mesh.vertices.Length);
     }
 
     [Fact]

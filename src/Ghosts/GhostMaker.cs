@@ -65,9 +65,9 @@ namespace Ghosts
                 float speed = (Vector3.Distance(a0,a1)+ Vector3.Distance(b0,b1))/2;
 
                 var deltaPosition = b0 - a0;
-                // E.g. a 3-unit gap at 0.1 units per step gives 30 steps. If speed is 0, the
-                // division yields infinity or NaN before the cast.
-                int numOfLoopIterations = (int)(deltaPosition.magnitude / speed);
+                // E.g. a 3-unit gap at 0.1 units per step gives 30 steps. The path back takes at most
+                // as many steps as the lap, so standing still at both ends cannot stretch it endlessly.
+                int numOfLoopIterations = (int)Mathf.Min(deltaPosition.magnitude / speed, _ghostInTimeData.Count);
 
                 var b = _ghostInTimeData[_ghostInTimeData.Count - 1].rotation;
                 var a = _ghostInTimeData[0].rotation;

@@ -50,6 +50,11 @@ namespace Scene_Controls
                 Destroy(gameObject);
             }
         }
+
+        void OnDestroy()
+        {
+            _controls?.Dispose();
+        }
         /// <summary>
         /// With a start menu present, the current level is routed through it by build index;
         /// otherwise the active scene is reloaded by name.

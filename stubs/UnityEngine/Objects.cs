@@ -348,6 +348,7 @@ namespace UnityEngine
                 foreach (Transform child in gameObject.transform)
                     Remove(child.gameObject);
                 gameObject.components.ForEach(c => c.destroyed = true);
+                gameObject.components.OfType<MonoBehaviour>().Where(b => b.awake).ToList().ForEach(b => b.Call("OnDestroy"));
                 objects.Remove(gameObject);
             }
         }

@@ -27,10 +27,23 @@ namespace UnityEngine
 
     public class Mesh : Object
     {
-        public Vector3[] vertices = new Vector3[0];
+        Vector3[] _vertices = new Vector3[0];
         public int[] triangles = new int[0];
 
-        public void Clear() => (vertices, triangles) = (new Vector3[0], new int[0]);
+        /// <summary>As in Unity, an array too small for the triangles is refused and the mesh keeps its old vertices.</summary>
+        public Vector3[] vertices
+        {
+            get => _vertices;
+            set
+            {
+                if (triangles.Any(i => i >= value.Length))
+                    Console.Error.WriteLine("Mesh.vertices is too small for the triangles array.");
+                else
+                    _vertices = value;
+            }
+        }
+
+        public void Clear() => (_vertices, triangles) = (new Vector3[0], new int[0]);
 
         /// <summary>Vertex normals only shade; rays take each triangle's face normal from its winding.</summary>
         public void RecalculateNormals() { }

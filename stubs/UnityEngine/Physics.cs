@@ -75,14 +75,19 @@ namespace UnityEngine
 
     public class MeshCollider : Collider
     {
-        public Mesh sharedMesh;
+        Mesh _mesh;
+        Vector3[] _vertices;
+        int[] _triangles;
+
+        /// <summary>As in Unity, the shape is baked when the mesh is set; later changes to the mesh need it set again.</summary>
+        public Mesh sharedMesh { get => _mesh; set => (_mesh, _vertices, _triangles) = (value, value.vertices, value.triangles); }
 
         public override bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance)
         {
             hitInfo = default;
             var found = false;
-            var v = Array.ConvertAll(sharedMesh.vertices, transform.TransformPoint);
-            var t = sharedMesh.triangles;
+            var v = Array.ConvertAll(_vertices, transform.TransformPoint);
+            var t = _triangles;
             for (int i = 0; i + 2 < t.Length; i += 3)
             {
                 Vector3 a = v[t[i]], b = v[t[i + 1]], c = v[t[i + 2]], normal = Vector3.Cross(b - a, c - a).normalized;
