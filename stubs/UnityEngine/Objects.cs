@@ -339,6 +339,8 @@ namespace UnityEngine
 
         static void Remove(Object target)
         {
+            if (target.destroyed)
+                return;
             target.destroyed = true;
             if (target is Component component)
                 component.gameObject.components.Remove(component);
