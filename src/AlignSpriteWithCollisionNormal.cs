@@ -29,10 +29,9 @@ public Transform view;
 		    // Back the origin one unit out along the normal, so the 2-unit ray starts outside the
 		    // surface and reaches one unit past the contact.
 		    point -= dir;
-		    if (collision.collider.Raycast(new Ray(point, dir), out RaycastHit hit2, 2f))
+		    if (collision.collider.Raycast(new Ray(point, dir), out RaycastHit hit, 2f))
 		    {
-			    var nrm = hit2.normal;
-			    _lastNormal = nrm;
+			    _lastNormal = hit.normal;
 		    }
 	    }
     }

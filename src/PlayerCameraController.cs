@@ -28,11 +28,10 @@ public class PlayerCameraController : MonoBehaviour
 
     private void EnsureMinimumHeight(ref Vector3 new_pos)
     {
-        Vector3 pos = new_pos;
         Vector3 down = -view.up;
         // The ray starts 3 units above the point along view up and reaches 3 below it. Layer mask
         // 1 hits only the Default layer.
-        if (Physics.Raycast(new Ray(pos - down * 3, down), out RaycastHit hit, 6f, 1))
+        if (Physics.Raycast(new Ray(new_pos - down * 3, down), out RaycastHit hit, 6f, 1))
         {
             float height = hit.distance - 3;
             if (height < minimumHeight)
