@@ -43,14 +43,14 @@ public class GameWonController : MonoBehaviour
         // The panel punches in after 0.5 s. At 10 s the second tween shrinks it to zero with a
         // back-ease.
         LeanTween.scale(gameWonPanel, Constants.V3.one * 1.5f, 1.75f).setEase(LeanTweenType.punch).setDelay(0.5f);
-        LeanTween.scale(gameWonPanel, UnityEngine.Vector3.zero, 1.75f).setEase(LeanTweenType.easeInBack).setDelay(10f);
+        LeanTween.scale(gameWonPanel, Vector3.zero, 1.75f).setEase(LeanTweenType.easeInBack).setDelay(10f);
     }
 
     private void NextLevel()
     {
         // The Controls instance is disposed before the level changes.
         _controls.Dispose();
-        FindObjectOfType<Scene_Controls.SceneControls>()?.OnNextLevel();
+        FindObjectOfType<SceneControls>()?.OnNextLevel();
     }
 
     private void OnDestroy()

@@ -104,8 +104,8 @@ public class PlayerController3D : MonoBehaviour
         // Returns to the pose captured in Awake and stops all motion.
         transform.position = _spawnPosition;
         transform.rotation = _spawnRotation;
-        _rigidbody.velocity = new Vector3(0f, 0f, 0f);
-        _rigidbody.angularVelocity = new Vector3(0f, 0f, 0f);
+        _rigidbody.velocity = Vector3.zero;
+        _rigidbody.angularVelocity = Vector3.zero;
     }
 
 
