@@ -9,18 +9,17 @@ public class ClickablePlaySound : MonoBehaviour
 	
 	private void OnMouseDown()
 	{
-		DoTheThing();
+		PunchAndPlaySound();
 	}
 
 	int _tween = 0;
-	private void DoTheThing()
+	private void PunchAndPlaySound()
 	{
 		// Cancel any running punch and reset the scale, so rapid clicks restart from normal size
 		// instead of stacking.
 		LeanTween.cancel(_tween);
 		transform.localScale = Constants.V3.one;
-		var tween = LeanTween.scale(gameObject, Constants.V3.one*1.5f, 0.75f).setEase(LeanTweenType.punch);
-		_tween = tween.id;
+		_tween = LeanTween.scale(gameObject, Constants.V3.one*1.5f, 0.75f).setEase(LeanTweenType.punch).id;
 		sound.PlayAtPoint(transform.position, audioSourcePrefab, 0f);
 	}
 }

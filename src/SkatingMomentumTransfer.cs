@@ -59,9 +59,9 @@ public class SkatingMomentumTransfer : MonoBehaviour
     private void OnCollisionStay(Collision collision)
     {
         // Only contacts with layer 0 count as ground.
-        bool h = collision.gameObject.layer == 0;
-        _grounded |= h;
-        if (h)
+        bool isGround = collision.gameObject.layer == 0;
+        _grounded |= isGround;
+        if (isGround)
         {
             _groundTime = this.timeBeforeAirborne;
         }
